@@ -1,0 +1,8 @@
+using WelvaNo.Model;
+
+namespace WelvaNo.IBLL
+{
+    public interface IRoleService : IBaseService<Role>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using WelvaNo.Model;
+
+namespace WelvaNo.IDAL
+{
+    public interface IEMailDAL : IBaseDAL<EMail>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using WelvaNo.Model;
+
+namespace WelvaNo.IDAL
+{
+    public interface IUserInfoDAL : IBaseDAL<UserInfo>
+    {
+    }
+}

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="WelvaNo.Web.MvcApplication" Language="C#" %>
