@@ -38,7 +38,7 @@ namespace WelvaNo.Web.Controllers
             {
                 return View("~/Views/Base/Base.cshtml");
             }
-            ViewData["Wage_ProList"] = Wage_ProContrastService.LoadEntities(w => w.Type == 1).OrderBy(w => w.id).ToList();
+            ViewData["Wage_ProList"] = Wage_ProContrastService.LoadEntities(w => w.Type == 3).OrderBy(w => w.id).ToList();
             return View();
         }
 
@@ -48,7 +48,7 @@ namespace WelvaNo.Web.Controllers
             {
                 return View("~/Views/Base/Base.cshtml");
             }
-            ViewData["Wage_ProList"] = Wage_ProContrastService.LoadEntities(w => w.Type == 2).OrderBy(w => w.id).ToList();
+            ViewData["Wage_ProList"] = Wage_ProContrastService.LoadEntities(w => w.Type == 4).OrderBy(w => w.id).ToList();
             return View();
         }
 

@@ -286,7 +286,7 @@ namespace WelvaNo.Web.Controllers
                                     break;
                                 }
                             }
-                            if (type == 1 || type == 3)  //工资，代发导入
+                            if (type == 1 || type == 3 || type == 4)  //工资，代发，离退休导入
                             {
                                 if (i > 2 && i < wage_ProContrasts.Count + 3 && flag)
                                 {
@@ -400,7 +400,7 @@ namespace WelvaNo.Web.Controllers
                                     break;
                                 }
                             }
-                            if (type == 1 || type == 3)  //工资，代发导入
+                            if (type == 1 || type == 3 || type == 4)  //工资，代发，离退休导入
                             {
                                 if (i > 2 && i < wage_ProContrasts.Count + 3 && flag)
                                 {
