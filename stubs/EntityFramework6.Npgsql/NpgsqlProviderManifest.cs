@@ -9,13 +9,11 @@ namespace Npgsql
 {
     internal class NpgsqlProviderManifest : DbXmlEnabledProviderManifest
     {
+        /// <summary>One manifest serves every server version (the token): the store types used are in all of them.</summary>
         public NpgsqlProviderManifest(string manifestToken)
             : base(XmlReader.Create(typeof(NpgsqlProviderManifest).Assembly.GetManifestResourceStream("NpgsqlProviderManifest.xml")))
         {
-            ManifestToken = manifestToken;
         }
-
-        public string ManifestToken { get; private set; }
 
         public override TypeUsage GetEdmType(TypeUsage storeType)
         {

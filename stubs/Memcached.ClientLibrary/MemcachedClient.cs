@@ -2,6 +2,7 @@
 // Speaks the memcached text protocol (get, set, delete) to the servers of SockIOPool; values are kept as UTF-8 text.
 using System;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 
@@ -42,9 +43,9 @@ namespace Memcached.ClientLibrary
 
         private string Send(string key, string command, byte[] data, out byte[] value)
         {
-            string[] servers = SockIOPool.GetInstance().Servers;
-            string[] server = servers[(key.GetHashCode() & int.MaxValue) % servers.Length].Split(':');
-            using (TcpClient client = new TcpClient(server[0], int.Parse(server[1])))
+            DnsEndPoint[] servers = SockIOPool.GetInstance().EndPoints;
+            DnsEndPoint server = servers[(key.GetHashCode() & int.MaxValue) % servers.Length];
+            using (TcpClient client = new TcpClient(server.Host, server.Port))
             using (NetworkStream stream = client.GetStream())
             {
                 byte[] head = Encoding.UTF8.GetBytes(command);

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Text;
 using Xunit;
 
 namespace WelvaNo.Tests
@@ -10,22 +8,17 @@ namespace WelvaNo.Tests
     {
         private readonly Site site = Site.Login();
 
-        private static string B64(string text)
-        {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-        }
-
         [Fact]
         public void NoticeIsAddedChangedAndDeleted()
         {
             string title = Site.Unique("公告");
-            Assert.Equal("ok", (string)site.Json("/Message/PublicityOperate", "type", "add", "Title", title, "Con", B64("<p>周五开会</p>"))["Statu"]);
+            Assert.Equal("ok", (string)site.Json("/Message/PublicityOperate", "type", "add", "Title", title, "Con", Site.B64("<p>周五开会</p>"))["Statu"]);
             var notice = site.Json("/Home/GetPublicity").Single(p => (string)p["Title"] == title);
             Assert.Equal("<p>周五开会</p>", (string)notice["Con"]);
             Assert.Equal("管理员", (string)notice["UserName"]);
             string id = (string)notice["id"];
 
-            Assert.Equal("ok", (string)site.Json("/Message/PublicityOperate", "type", "modify", "id", id, "Title", title, "Con", B64("改期"))["Statu"]);
+            Assert.Equal("ok", (string)site.Json("/Message/PublicityOperate", "type", "modify", "id", id, "Title", title, "Con", Site.B64("改期"))["Statu"]);
             var changed = site.Json("/Home/GetPublicity").Single(p => (string)p["id"] == id);
             Assert.Equal("改期", (string)changed["Con"]);
             Assert.Equal((string)notice["Subtime"], (string)changed["Subtime"]);
@@ -38,9 +31,9 @@ namespace WelvaNo.Tests
         [Fact]
         public void NoticeWithoutTitleOrContentIsRefused()
         {
-            Assert.Equal("系统错误：参数缺失", (string)site.Json("/Message/PublicityOperate", "type", "add", "Title", "", "Con", B64("x"))["Msg"]);
+            Assert.Equal("系统错误：参数缺失", (string)site.Json("/Message/PublicityOperate", "type", "add", "Title", "", "Con", Site.B64("x"))["Msg"]);
             Assert.Equal("系统错误：参数缺失", (string)site.Json("/Message/PublicityOperate", "type", "add", "Title", "x", "Con", "")["Msg"]);
-            Assert.Equal("系统错误：参数缺失", (string)site.Json("/Message/EmailOperate", "type", "add", "Title", "x", "Con", B64(" "))["Msg"]);
+            Assert.Equal("系统错误：参数缺失", (string)site.Json("/Message/EmailOperate", "type", "add", "Title", "x", "Con", Site.B64(" "))["Msg"]);
         }
 
         [Fact]
@@ -50,7 +43,7 @@ namespace WelvaNo.Tests
             int recipient = site.AddPerson(Site.Unique("M"), "收件人", idCard);
             Assert.Contains("<option value=\"" + recipient + "\">收件人</option>", site.Post("/Message/EMail"));
             string title = Site.Unique("邮件");
-            Assert.Equal("ok", (string)site.Json("/Message/EmailOperate", "type", "add", "RecipientID", recipient.ToString(), "Title", title, "Con", B64("请查收"))["Statu"]);
+            Assert.Equal("ok", (string)site.Json("/Message/EmailOperate", "type", "add", "RecipientID", recipient.ToString(), "Title", title, "Con", Site.B64("请查收"))["Statu"]);
 
             var received = Site.Login(idCard).Json("/Home/getEmail").Single(m => (string)m["Title"] == title);
             Assert.Equal("管理员", (string)received["SendName"]);
@@ -60,7 +53,7 @@ namespace WelvaNo.Tests
             Assert.Contains(site.Json("/Home/getEmail"), m => (string)m["id"] == id);
             Assert.Contains("\"RecipientName\":\"收件人\"", site.Post("/Message/EMail"));
 
-            Assert.Equal("ok", (string)site.Json("/Message/EmailOperate", "type", "modify", "id", id, "RecipientID", recipient.ToString(), "Title", title, "Con", B64("已更正"))["Statu"]);
+            Assert.Equal("ok", (string)site.Json("/Message/EmailOperate", "type", "modify", "id", id, "RecipientID", recipient.ToString(), "Title", title, "Con", Site.B64("已更正"))["Statu"]);
             Assert.Equal("已更正", (string)site.Json("/Home/getEmail").Single(m => (string)m["id"] == id)["Con"]);
 
             Assert.Equal("ok", (string)site.Json("/Message/DeleteEmail/" + id)["Statu"]);

@@ -40,6 +40,12 @@ namespace WelvaNo.Tests
             return prefix + DateTime.Now.ToString("MMddHHmmssfff");
         }
 
+        /// <summary>Base64 of the UTF-8 text, as the pages send rich text and passwords.</summary>
+        public static string B64(string text)
+        {
+            return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text));
+        }
+
         public HttpResponseMessage Get(string path)
         {
             return client.GetAsync(path).Result;

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Text;
 using Xunit;
 
 namespace WelvaNo.Tests
@@ -9,11 +7,6 @@ namespace WelvaNo.Tests
     public class UserInfoTests
     {
         private readonly Site site = Site.Login();
-
-        private static string B64(string text)
-        {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-        }
 
         [Fact]
         public void PersonIsAddedChangedAndDeleted()
@@ -89,9 +82,9 @@ namespace WelvaNo.Tests
             int id = site.AddPerson(Site.Unique("P"), "改密码", idCard);
             var own = Site.Login(idCard);
             Assert.Contains("value=\"改密码\"", own.Post("/UserInfo/ModifyPwd"));
-            var wrong = own.Json("/UserInfo/ExeModify", "username", "改密码", "old_password", B64("000000"), "new_password", B64("新密码"));
+            var wrong = own.Json("/UserInfo/ExeModify", "username", "改密码", "old_password", Site.B64("000000"), "new_password", Site.B64("新密码"));
             Assert.Equal("旧密码输入不正确，无法更改！", (string)wrong["Msg"]);
-            var changed = own.Json("/UserInfo/ExeModify", "username", "改了名", "old_password", B64("111111"), "new_password", B64("新密码"));
+            var changed = own.Json("/UserInfo/ExeModify", "username", "改了名", "old_password", Site.B64("111111"), "new_password", Site.B64("新密码"));
             Assert.Equal("/Login", (string)changed["Url"]);
             Assert.Equal("/Login", own.Get("/Home/Index").Headers.Location.OriginalString);
             Assert.Equal("error", (string)new Site().Json("/Login/UserLogin", "LoginAccount", idCard, "LoginPwd", "111111")["Statu"]);
