@@ -150,33 +150,10 @@ namespace Npgsql
                         }
                         return argument + " LIMIT " + Scalar(limit.Limit);
                     }
-                case DbExpressionKind.Distinct:
-                    return "SELECT DISTINCT * FROM (" + Relational(((DbDistinctExpression)e).Argument) + ") AS " + Quote("Distinct");
-                case DbExpressionKind.UnionAll:
-                    return SetOperation((DbBinaryExpression)e, "UNION ALL");
-                case DbExpressionKind.Except:
-                    return SetOperation((DbBinaryExpression)e, "EXCEPT");
-                case DbExpressionKind.Intersect:
-                    return SetOperation((DbBinaryExpression)e, "INTERSECT");
                 case DbExpressionKind.InnerJoin:
-                case DbExpressionKind.LeftOuterJoin:
-                case DbExpressionKind.FullOuterJoin:
                     {
                         var join = (DbJoinExpression)e;
-                        string kind = e.ExpressionKind == DbExpressionKind.InnerJoin ? " INNER JOIN " : e.ExpressionKind == DbExpressionKind.LeftOuterJoin ? " LEFT OUTER JOIN " : " FULL OUTER JOIN ";
-                        return "SELECT " + InputColumns(join.Left, join.Right) + " FROM " + From(join.Left) + kind + From(join.Right) + " ON " + Scalar(join.JoinCondition);
-                    }
-                case DbExpressionKind.CrossJoin:
-                    {
-                        var join = (DbCrossJoinExpression)e;
-                        return "SELECT " + InputColumns(join.Inputs.ToArray()) + " FROM " + string.Join(" CROSS JOIN ", join.Inputs.Select(From));
-                    }
-                case DbExpressionKind.CrossApply:
-                case DbExpressionKind.OuterApply:
-                    {
-                        var apply = (DbApplyExpression)e;
-                        return "SELECT " + InputColumns(apply.Input, apply.Apply) + " FROM " + From(apply.Input)
-                            + (e.ExpressionKind == DbExpressionKind.CrossApply ? " CROSS JOIN LATERAL " + From(apply.Apply) : " LEFT OUTER JOIN LATERAL " + From(apply.Apply) + " ON TRUE");
+                        return "SELECT " + InputColumns(join.Left, join.Right) + " FROM " + From(join.Left) + " INNER JOIN " + From(join.Right) + " ON " + Scalar(join.JoinCondition);
                     }
                 case DbExpressionKind.GroupBy:
                     {
@@ -189,6 +166,12 @@ namespace Npgsql
                         return "SELECT " + string.Join(", ", columns) + " FROM (" + Relational(groupBy.Input.Expression) + ") AS " + Quote(groupBy.Input.VariableName)
                             + (keys.Count == 0 ? "" : " GROUP BY " + string.Join(", ", keys));
                     }
+                case DbExpressionKind.NewInstance:
+                    {
+                        //a collection made in the query, such as the one row that a filter on an empty list reads
+                        var rows = ((DbNewInstanceExpression)e).Arguments.Select(a => "SELECT " + Scalar(a) + " AS " + Quote("X")).ToList();
+                        return rows.Count == 0 ? "SELECT 1 AS " + Quote("X") + " WHERE FALSE" : string.Join(" UNION ALL ", rows);
+                    }
                 default:
                     throw new NotSupportedException("Relational expression " + e.ExpressionKind + " is not supported");
             }
@@ -197,11 +180,6 @@ namespace Npgsql
         private string From(DbExpressionBinding input)
         {
             return "(" + Relational(input.Expression) + ") AS " + Quote(input.VariableName);
-        }
-
-        private string SetOperation(DbBinaryExpression e, string op)
-        {
-            return "(" + Relational(e.Left) + ") " + op + " (" + Relational(e.Right) + ")";
         }
 
         private string OrderBy(IList<DbSortClause> sortOrder)
@@ -266,8 +244,6 @@ namespace Npgsql
                     return "(NOT " + Scalar(((DbNotExpression)e).Argument) + ")";
                 case DbExpressionKind.IsNull:
                     return "(" + Scalar(((DbIsNullExpression)e).Argument) + " IS NULL)";
-                case DbExpressionKind.UnaryMinus:
-                    return "(-" + Scalar(((DbArithmeticExpression)e).Arguments[0]) + ")";
                 case DbExpressionKind.Plus:
                 case DbExpressionKind.Minus:
                 case DbExpressionKind.Multiply:
@@ -279,28 +255,10 @@ namespace Npgsql
                     }
                 case DbExpressionKind.Cast:
                     return "CAST(" + Scalar(((DbCastExpression)e).Argument) + " AS " + StoreTypeName(Kind(e.ResultType)) + ")";
-                case DbExpressionKind.Case:
-                    {
-                        var c = (DbCaseExpression)e;
-                        return "CASE" + string.Concat(c.When.Select((w, i) => " WHEN " + Scalar(w) + " THEN " + Scalar(c.Then[i]))) + " ELSE " + Scalar(c.Else) + " END";
-                    }
-                case DbExpressionKind.Like:
-                    {
-                        var like = (DbLikeExpression)e;
-                        return "(" + Scalar(like.Argument) + " LIKE " + Scalar(like.Pattern)
-                            + (like.Escape.ExpressionKind == DbExpressionKind.Null ? "" : " ESCAPE " + Scalar(like.Escape)) + ")";
-                    }
-                case DbExpressionKind.In:
-                    {
-                        var inExpression = (DbInExpression)e;
-                        return "(" + Scalar(inExpression.Item) + " IN (" + string.Join(", ", inExpression.List.Select(Scalar)) + "))";
-                    }
                 case DbExpressionKind.Function:
                     return Function((DbFunctionExpression)e);
                 case DbExpressionKind.IsEmpty:
                     return "(NOT EXISTS (" + Relational(((DbIsEmptyExpression)e).Argument) + "))";
-                case DbExpressionKind.Element:
-                    return "(" + Relational(((DbElementExpression)e).Argument) + ")";
                 default:
                     if (operators.TryGetValue(e.ExpressionKind, out op))
                     {
@@ -313,16 +271,12 @@ namespace Npgsql
 
         private string Function(DbFunctionExpression e)
         {
-            var arguments = e.Arguments.Select(Scalar).ToList();
-            switch (e.Function.Name)
+            //string.Contains comes as Edm.IndexOf(search, text) > 0
+            if (e.Function.Name == "IndexOf")
             {
-                case "Contains":
-                    return "(strpos(" + arguments[0] + ", " + arguments[1] + ") > 0)";
-                case "IndexOf":
-                    return "strpos(" + arguments[1] + ", " + arguments[0] + ")";
-                default:
-                    throw new NotSupportedException("Function " + e.Function.FullName + " is not supported");
+                return "strpos(" + Scalar(e.Arguments[1]) + ", " + Scalar(e.Arguments[0]) + ")";
             }
+            throw new NotSupportedException("Function " + e.Function.FullName + " is not supported");
         }
 
         private string Constant(DbConstantExpression e)

@@ -75,6 +75,7 @@ namespace WelvaNo.Tests
             Assert.Equal("ok", (string)site.Json("/Role/DeleteRU/" + user)["Statu"]);
             Assert.Null((string)site.Json("/Role/RoleSetting", "select_de", "0", "select_uname", name).Single()["RoleName"]);
             Assert.Equal("warning", (string)site.Json("/Role/DeleteRU/" + user)["Statu"]);
+            Assert.Empty(site.Json("/Role/RoleSetting", "select_de", "0", "select_uname", Site.Unique("无此人")));
         }
     }
 }
