@@ -10,11 +10,12 @@ namespace WelvaNo.Tests
         [Fact]
         public void LoginSetsTheSessionAndOpensTheHomePage()
         {
+            var login = new PageLogin();
+            var answer = login.Post(Site.Admin, "111111");
+            Assert.Equal("ok", answer.Statu);
+            Assert.Equal("/Home/Index", answer.Url);
             var site = new Site();
-            var answer = site.Json("/Login/UserLogin", "LoginAccount", Site.Admin, "LoginPwd", "111111");
-            Assert.Equal("ok", (string)answer["Statu"]);
-            Assert.Equal("/Home/Index", (string)answer["Url"]);
-            Assert.NotNull(site.Cookies.GetCookies(new System.Uri(Site.Url))["sessionId"]);
+            site.Cookies.Add(new System.Uri(Site.Url), new Cookie("sessionId", login.SessionId));
             string home = site.Get("/").Content.ReadAsStringAsync().Result;
             Assert.Contains("管理员", home);
             Assert.Contains("/Home/GetAction", home);
@@ -23,11 +24,25 @@ namespace WelvaNo.Tests
         [Fact]
         public void WrongPasswordIsRefused()
         {
+            var answer = new PageLogin().Post(Site.Admin, "000000");
+            Assert.Equal("error", answer.Statu);
+            Assert.Equal("用户名或密码不正确！", answer.Msg);
+            Assert.Equal("/Login", new Site().Get("/Home/Index").Headers.Location.OriginalString);
+        }
+
+        [Fact]
+        public void LoginWithoutTheShownCaptchaIsRefused()
+        {
             var site = new Site();
-            var answer = site.Json("/Login/UserLogin", "LoginAccount", Site.Admin, "LoginPwd", "000000");
-            Assert.Equal("error", (string)answer["Statu"]);
-            Assert.Equal("用户名或密码不正确！", (string)answer["Msg"]);
-            Assert.Equal("/Login", site.Get("/Home/Index").Headers.Location.OriginalString);
+            Assert.Equal("验证码不正确！", (string)site.Json("/Login/UserLogin", "LoginAccount", Site.Admin, "LoginPwd", "111111")["Msg"]);
+            site.Get("/Login/ShowValidateCode");
+            Assert.Equal("验证码不正确！", (string)site.Json("/Login/UserLogin", "LoginAccount", Site.Admin, "LoginPwd", "111111", "ValidateCode", "0")["Msg"]);
+
+            // a code is good for one post only
+            var login = new PageLogin();
+            string code = login.ShowCaptcha();
+            Assert.Equal("ok", login.Post(Site.Admin, "111111", code).Statu);
+            Assert.Equal("验证码不正确！", login.Post(Site.Admin, "111111", code).Msg);
         }
 
         [Fact]
@@ -85,13 +100,15 @@ namespace WelvaNo.Tests
             Assert.Equal(26, site.Json("/Home/GetAllAction").Sum(n => 1 + n["children"].Count()));
 
             // a user whose role has only two pages sees just those
-            int role = site.AddRole(Site.Unique("m"));
             string idCard = Site.Unique("MENU");
-            int user = site.AddPerson(idCard, Site.Unique("菜单"), idCard);
-            site.Post("/Role/SetRoleAuth/" + role, "data", "[\"11\",\"18\"]");
-            site.Post("/Role/EditRU", "RoleID", role.ToString(), "RuiList", user.ToString());
-            var own = Site.Login(idCard).Json("/Home/GetAction");
-            Assert.Equal(new[] { "站内邮件", "个人工资" }, own.Select(n => (string)n["text"]));
+            site.Grant(site.AddPerson(idCard, Site.Unique("菜单"), idCard), 11, 18);
+            var own = Site.Login(idCard);
+            Assert.Equal(new[] { "站内邮件", "个人工资" }, own.Json("/Home/GetAction").Select(n => (string)n["text"]));
+            // and reaches those pages only
+            Assert.Equal(HttpStatusCode.OK, own.Get("/Message/EMail").StatusCode);
+            Assert.Contains("站内邮件", own.Post("/Message/EMail"));
+            Assert.Equal("/Home/Index", own.Get("/Role/Index").Headers.Location.OriginalString);
+            Assert.Equal("/Home/Index", own.Send("/Wage/ImportWage").Headers.Location.OriginalString);
         }
     }
 }

@@ -51,6 +51,14 @@ namespace WelvaNo.Tests
             Assert.Equal("请查收", (string)received["Con"]);
             string id = (string)received["id"];
             Assert.Contains(site.Json("/Home/getEmail"), m => (string)m["id"] == id);
+
+            // only the sender changes a mail, and only its sender or recipient deletes it
+            var changedByRecipient = Site.Login(idCard).Json("/Message/EmailOperate", "type", "modify", "id", id, "RecipientID", recipient.ToString(), "Title", title, "Con", Site.B64("改写"));
+            Assert.Equal("error", (string)changedByRecipient["Statu"]);
+            string other = Site.Unique("OTHER");
+            site.AddPerson(Site.Unique("O"), "旁人", other);
+            Assert.Equal("error", (string)Site.Login(other).Json("/Message/DeleteEmail/" + id)["Statu"]);
+            Assert.Equal("请查收", (string)site.Json("/Home/getEmail").Single(m => (string)m["id"] == id)["Con"]);
             Assert.Contains("\"RecipientName\":\"收件人\"", site.Post("/Message/EMail"));
 
             Assert.Equal("ok", (string)site.Json("/Message/EmailOperate", "type", "modify", "id", id, "RecipientID", recipient.ToString(), "Title", title, "Con", Site.B64("已更正"))["Statu"]);

@@ -26,11 +26,13 @@ namespace WelvaNo.Tests
             client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(Url) };
         }
 
-        /// <summary>A site session logged in with the account and password.</summary>
+        /// <summary>A site session logged in with the account and password through the login page.</summary>
         public static Site Login(string account = Admin, string password = "111111")
         {
+            var login = new PageLogin();
+            Assert.Equal("ok", login.Post(account, password).Statu);
             var site = new Site();
-            Assert.Equal("ok", (string)site.Json("/Login/UserLogin", "LoginAccount", account, "LoginPwd", password)["Statu"]);
+            site.Cookies.Add(new Uri(Url), new Cookie("sessionId", login.SessionId));
             return site;
         }
 
@@ -81,7 +83,7 @@ namespace WelvaNo.Tests
             return (string)answer["Url"];
         }
 
-        /// <summary>An Excel sheet of the rows, .xls or .xlsx.</summary>
+        /// <summary>An Excel sheet of the rows, .xls or .xlsx; a null value is a blank cell.</summary>
         public static byte[] Excel(bool xls, params string[][] rows)
         {
             IWorkbook book = xls ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
@@ -91,7 +93,10 @@ namespace WelvaNo.Tests
                 IRow row = sheet.CreateRow(r);
                 for (int c = 0; c < rows[r].Length; c++)
                 {
-                    row.CreateCell(c).SetCellValue(rows[r][c]);
+                    if (rows[r][c] != null)
+                    {
+                        row.CreateCell(c).SetCellValue(rows[r][c]);
+                    }
                 }
             }
             var stream = new MemoryStream();
@@ -104,6 +109,14 @@ namespace WelvaNo.Tests
         {
             Assert.Equal("ok", (string)Json("/Role/RoleOperate", "type", "add", "RoleCode", code, "RoleName", name)["Statu"]);
             return new WelvaNo.Model.ZalratroWageEntities().Roles.Single(r => r.RoleCode == code).id;
+        }
+
+        /// <summary>Gives the person a new role that holds these rights (AuthInfo ids).</summary>
+        public void Grant(int user, params int[] rights)
+        {
+            int role = AddRole(Unique("g"));
+            Post("/Role/SetRoleAuth/" + role, "data", Newtonsoft.Json.JsonConvert.SerializeObject(rights.Select(r => r.ToString())));
+            Post("/Role/EditRU", "RoleID", role.ToString(), "RuiList", user.ToString());
         }
 
         /// <summary>Adds a person through the staff page; answers the id.</summary>

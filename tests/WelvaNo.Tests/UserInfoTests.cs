@@ -44,6 +44,8 @@ namespace WelvaNo.Tests
         [Fact]
         public void TemplateHasTheImportedColumns()
         {
+            // the import reads (and then deletes) only uploaded files
+            Assert.Equal("路径信息错误，请重新刷新页面上传", (string)site.Json("/UserInfo/Import", "url", "~/ExcelTempl/Person.xlsx")["Msg"]);
             var file = site.Get("/UserInfo/DownLoadTempl");
             Assert.Equal("Person.xlsx", file.Content.Headers.ContentDisposition.FileName.Trim('"'));
             var sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(file.Content.ReadAsStreamAsync().Result).GetSheetAt(0);
@@ -75,11 +77,30 @@ namespace WelvaNo.Tests
             Assert.Equal("error", (string)site.Json("/UserInfo/Import", "url", url)["Statu"]);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ImportTakesARowWithBlankCells(bool xls)
+        {
+            string a = Site.Unique("B");
+            byte[] file = Site.Excel(xls,
+                new[] { "编码", "姓名", "部门编号", "身份证号", "手机号", "性别", "备注" },
+                new[] { a, null, null, a + "ID", null, null, "空白" });
+            var answer = site.Json("/UserInfo/Import", "url", site.Upload("/UserInfo/UploadFiles", file, xls));
+            Assert.Equal("导入成功", (string)answer["Msg"]);
+            Assert.Equal(1, (int)answer["Data"]["SuccessRows"]);
+            var person = new WelvaNo.Model.ZalratroWageEntities().R_User_Depart.Single(u => u.UserCode == a);
+            Assert.Equal("见习人员", person.DepartName);
+            Assert.Null(person.UserPhone);
+            Site.Login(a + "ID");
+        }
+
         [Fact]
         public void PasswordIsChangedAndReset()
         {
             string idCard = Site.Unique("PWD");
             int id = site.AddPerson(Site.Unique("P"), "改密码", idCard);
+            site.Grant(id, 8);
             var own = Site.Login(idCard);
             Assert.Contains("value=\"改密码\"", own.Post("/UserInfo/ModifyPwd"));
             var wrong = own.Json("/UserInfo/ExeModify", "username", "改密码", "old_password", Site.B64("000000"), "new_password", Site.B64("新密码"));
@@ -87,7 +108,7 @@ namespace WelvaNo.Tests
             var changed = own.Json("/UserInfo/ExeModify", "username", "改了名", "old_password", Site.B64("111111"), "new_password", Site.B64("新密码"));
             Assert.Equal("/Login", (string)changed["Url"]);
             Assert.Equal("/Login", own.Get("/Home/Index").Headers.Location.OriginalString);
-            Assert.Equal("error", (string)new Site().Json("/Login/UserLogin", "LoginAccount", idCard, "LoginPwd", "111111")["Statu"]);
+            Assert.Equal("用户名或密码不正确！", new PageLogin().Post(idCard, "111111").Msg);
             Assert.Contains("改了名", Site.Login(idCard, "新密码").Get("/Home/Index").Content.ReadAsStringAsync().Result);
 
             Assert.Equal("ok", (string)site.Json("/UserInfo/ReUserPwd/" + id)["Statu"]);

@@ -51,6 +51,16 @@ namespace WelvaNo.Tests
             Assert.Equal("退休", (string)retired["Wmark"]);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void BlankCellOfARowIsImportedAsZero(bool xls)
+        {
+            Assert.Equal("导入成功", (string)Import(3, xls, "100", null, "25", "125", "代发")["Msg"]);
+            var row = Search(2, 3, month).Single();
+            Assert.Equal(new[] { 100m, 0m, 25m, 125m }, Enumerable.Range(1, 4).Select(i => (decimal)row["Wage" + i]));
+        }
+
         [Fact]
         public void UserSeesOwnWagesAndOfficeSeesThemByDepartmentAndName()
         {
@@ -74,6 +84,9 @@ namespace WelvaNo.Tests
             Assert.Equal("ok", (string)sum["Statu"]);
             Assert.Equal(1100m, decimal.Parse((string)sum["Msg"]));
             Assert.Equal(500m, decimal.Parse((string)site.Json("/Wage/SearchProjectWage", "Project_type", "Wage2", "startDate", "2000-1", "endDate", month, "select_de", "3", "select_uname", name)["Msg"]));
+            // a range over the turn of a year takes every month between its ends
+            string overNewYear = (DateTime.Now.Year - 1) + "-12", toJanuary = (DateTime.Now.Year + 1) + "-1";
+            Assert.Equal(1100m, decimal.Parse((string)site.Json("/Wage/SearchProjectWage", "Project_type", "Wage1", "startDate", overNewYear, "endDate", toJanuary, "select_de", "3", "select_uname", name)["Msg"]));
         }
 
         [Fact]

@@ -41,8 +41,8 @@ namespace WelvaNo.Web.Controllers
                         var _R_Role_AuthService = (IR_Role_AuthService)ctx.GetObject("R_Role_AuthService");
                         var RoleID = _R_User_RoleService.LoadEntities(ur => ur.UserID == LoginUser.id).Select(u_r => u_r.RoleID);
                         var AuthID = _R_Role_AuthService.LoadEntities(ra => RoleID.Contains(ra.RoleID)).Select(r_a => r_a.AuthID);
-                        var userAuth = _AuthInfoService.LoadEntities(a => AuthID.Contains(a.id)).ToList().Where(ua => ua.Url == path);
-                        if (userAuth != null)//权限验证
+                        var userAuth = _AuthInfoService.LoadEntities(a => AuthID.Contains(a.id)).ToList().Where(ua => ua.Url != null && ua.Url.ToLower() == path);
+                        if (userAuth.Any() || !_AuthInfoService.LoadEntities(a => a.Url != null).ToList().Any(a => a.Url.ToLower() == path))//权限验证：拥有该页面权限，或请求的不是权限中的页面
                         {
                             return;
                         }

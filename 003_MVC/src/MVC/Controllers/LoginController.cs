@@ -26,6 +26,14 @@ namespace WelvaNo.Web.Controllers
         [HttpPost]
         public ActionResult UserLogin()
         {
+            string validateCode = Session["validateCode"] as string;//页面显示的验证码，只能用一次
+            Session["validateCode"] = null;
+            if (validateCode == null || !validateCode.Equals(Request["ValidateCode"], StringComparison.OrdinalIgnoreCase))
+            {
+                MsgModel.Statu = "error";
+                MsgModel.Msg = "验证码不正确！";
+                return Json(MsgModel);
+            }
             string userName = Request["LoginAccount"].Trim();//登录帐号
             string userPwd = SerializeHelper.Md5Hash(Request["LoginPwd"].Trim());//登录密码
             var modelUserInfo = UserInfoService.LoadEntities(u => (u.UserIdCard == userName || u.UserPhone == userName) && u.UserPwd == userPwd).FirstOrDefault();
@@ -46,7 +54,10 @@ namespace WelvaNo.Web.Controllers
 
         public ActionResult LoginOut()
         {
-            MemcacheHelper.Set(Request.Cookies["sessionId"].Value, null);
+            if (Request.Cookies["sessionId"] != null)
+            {
+                MemcacheHelper.Set(Request.Cookies["sessionId"].Value, null);
+            }
             Response.Cookies["sessionId"].Value = "";
             MsgModel.Url = "/Login";
             return Json(MsgModel);

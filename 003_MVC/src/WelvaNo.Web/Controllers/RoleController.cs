@@ -180,7 +180,7 @@ namespace WelvaNo.Web.Controllers
             else
             {
                 int select_de = SerializeHelper.ConvertToInt(Request["select_de"]);
-                string select_uname = Request["select_uname"].Trim();
+                string select_uname = (Request["select_uname"] ?? "").Trim();
                 List<int> UserIDList = null;
                 if (select_de == 0)
                 {
@@ -217,7 +217,7 @@ namespace WelvaNo.Web.Controllers
                 MsgModel.Msg = "系统错误：角色标识无效，请刷新页面重试！";
                 return Json(MsgModel);
             }
-            string[] UserID = Request["RuiList"].Split('-');
+            string[] UserID = (Request["RuiList"] ?? "").Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
             List<int> UserIDList = new List<int>();
             foreach(String s in UserID)
             {

@@ -60,6 +60,10 @@ namespace WelvaNo.Web.Controllers
             get;
             set;
         }
+        /// <summary>
+        /// 新人员ID取最大ID加一，添加与导入逐个进行
+        /// </summary>
+        private static readonly object IdLock = new object();
 
         #region 管理初始化
         /// <summary>
@@ -81,7 +85,7 @@ namespace WelvaNo.Web.Controllers
             {
                 
                 int select_de = SerializeHelper.ConvertToInt(Request["select_de"]);
-                string select_uname = Request["select_uname"].Trim();
+                string select_uname = (Request["select_uname"] ?? "").Trim();
                 if (select_de == 0)
                 {
                     if (select_uname != "")
@@ -113,7 +117,7 @@ namespace WelvaNo.Web.Controllers
         /// <returns></returns>
         public ActionResult UserInfoOperate(UserInfo UserInfo)
         {
-            ExeOperate(UserInfo);
+            lock (IdLock) ExeOperate(UserInfo);
             return Json(MsgModel);
         }
         /// <summary>
@@ -259,7 +263,7 @@ namespace WelvaNo.Web.Controllers
                                 if (dbUser != null)//更改的记录在数据库中，同时保证人员信息存在
                                 {
                                     UserInfo.UserPwd = dbUser.UserPwd != null ? dbUser.UserPwd : SerializeHelper.Md5Hash("111111").ToUpper();
-                                    ud = User_DepartmentService.LoadEntities(ud1 => ud1.UserID == UserInfo.id).FirstOrDefault();
+                                    ud = User_DepartmentService.LoadEntities(ud1 => ud1.UserID == UserInfo.id).FirstOrDefault() ?? User_DepartmentService.AddEntity(new R_User_Department { UserID = UserInfo.id });
                                     ud.DepartID = SerializeHelper.ConvertToInt(Request["U_Depart"]);
                                     if (UserInfoService.EditEntity(UserInfo) && User_DepartmentService.EditEntity(ud))
                                     {
@@ -329,7 +333,7 @@ namespace WelvaNo.Web.Controllers
             if (files_type == "application/vnd.ms-excel" || files_type == "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
             {
                 //生成文件名
-                string intimeString = DateTime.Now.ToString("yyyyMMddhhmmssffff");
+                string intimeString = DateTime.Now.ToString("yyyyMMddHHmmssffff");
                 string fileName = intimeString + (files_type == "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" ? ".xlsx" : ".xls");
 
                 //文件保存路径
@@ -338,6 +342,11 @@ namespace WelvaNo.Web.Controllers
                 Request.Files[0].SaveAs(path);
                 MsgModel.Statu = "ok";
                 MsgModel.Url = "~/UploadFiles/" + fileName;
+            }
+            else
+            {
+                MsgModel.Statu = "error";
+                MsgModel.Msg = "上传失败：只接受.xls或.xlsx文件";
             }
             return Json(MsgModel);
         }
@@ -348,21 +357,26 @@ namespace WelvaNo.Web.Controllers
         /// <returns></returns>
         public ActionResult Import()
         {
-            //上传文件路径
-            string path = Server.MapPath(Request["url"]);
+            //上传文件路径，只能是上传目录中的文件
+            string uploadDir = Path.GetFullPath(Server.MapPath("~/UploadFiles/"));
+            if (!uploadDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            {
+                uploadDir += Path.DirectorySeparatorChar;
+            }
+            string path = Path.GetFullPath(Server.MapPath(Request["url"]));
             //获取文件后缀名
             string ext = Path.GetExtension(path);
             //文件存在
-            if (System.IO.File.Exists(path))
+            if (path.StartsWith(uploadDir, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(path))
             {
                 //判断文件后缀名,按照不同版本的excel导入
                 if (ext == ".xls")
                 {
-                    OE_Import(path);
+                    lock (IdLock) OE_Import(path);
                 }
                 else if (ext == ".xlsx")
                 {
-                    NE_Import(path);
+                    lock (IdLock) NE_Import(path);
                 }
                 else
                 {
@@ -414,7 +428,7 @@ namespace WelvaNo.Web.Controllers
                     R_User_Department UD = new R_User_Department();
                     for (int i = 0; i < row.LastCellNum; i++)
                     {
-                        ICell cell = row.GetCell(i);
+                        ICell cell = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);
 
                         if (i == 0)//编码
                         {
@@ -471,7 +485,7 @@ namespace WelvaNo.Web.Controllers
                             effect_num++;
                             User.UserIdCard = cell.ToString();
                         }
-                        if (i == 4 && cell != null)//手机号
+                        if (i == 4 && cell.CellType != CellType.Blank)//手机号
                         {
                             //手机号数据可为空，存在即不导入
                             if (existList.Where(u => u.UserPhone == cell.ToString().Trim()).Count() == 0)//不存在
@@ -553,7 +567,7 @@ namespace WelvaNo.Web.Controllers
                     R_User_Department UD = new R_User_Department();
                     for (int i = 0; i < row.LastCellNum; i++)
                     {
-                        ICell cell = row.GetCell(i);
+                        ICell cell = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);
 
                         if (i == 0)//编码
                         {
@@ -612,7 +626,7 @@ namespace WelvaNo.Web.Controllers
                             effect_num++;
                             User.UserIdCard = cell.ToString();
                         }
-                        if (i == 4 && cell != null)//手机号
+                        if (i == 4 && cell.CellType != CellType.Blank)//手机号
                         {
                             //手机号数据可为空，存在即不导入
                             if (existList.Where(u => u.UserPhone == cell.ToString().Trim()).Count() == 0)//不存在

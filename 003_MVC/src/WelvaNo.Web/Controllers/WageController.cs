@@ -73,7 +73,7 @@ namespace WelvaNo.Web.Controllers
                 MsgModel.Msg = "日期年月不是正确的数字";
                 return Json(MsgModel);
             }
-            if (EDF >= SDF && EDS != 0)
+            if (EDF * 100 + EDS >= SDF * 100 + SDS && EDS != 0)
             {
                 int startKey = SDF * 100 + SDS;
                 int endKey = EDF * 100 + EDS;
@@ -84,7 +84,7 @@ namespace WelvaNo.Web.Controllers
                     return Json(lists);
                 }
                 var select_de = Request["select_de"].ConvertToInt();
-                string select_uname = Request["select_uname"].Trim();
+                string select_uname = (Request["select_uname"] ?? "").Trim();
                 IQueryable<R_User_Depart> user_s = null;
                 var user_w = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear * 100 + uw.WageMonth >= startKey && uw.WageYear * 100 + uw.WageMonth <= endKey).OrderBy(uw => uw.WageMonth);
                 //未选择单位
@@ -168,7 +168,7 @@ namespace WelvaNo.Web.Controllers
                     return Json(lists);
                 }
                 var select_de = Request["select_de"].ConvertToInt();
-                string select_uname = Request["select_uname"].Trim();
+                string select_uname = (Request["select_uname"] ?? "").Trim();
                 IQueryable<R_User_Depart> user_s = null;
                 var user_w = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear == SDF && uw.WageMonth == SDS).OrderBy(uw => uw.WageMonth);
                 //未选择单位

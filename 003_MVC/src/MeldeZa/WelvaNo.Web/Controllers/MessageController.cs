@@ -31,6 +31,10 @@ namespace WelvaNo.Web.Controllers
         /// 邮件服务对象
         /// </summary>
         private IEMailService EMailService { get; set; }
+        /// <summary>
+        /// 新ID取最大ID加一，添加逐个进行
+        /// </summary>
+        private static readonly object IdLock = new object();
 
         /// <summary>
         /// 发送公告页面
@@ -57,7 +61,7 @@ namespace WelvaNo.Web.Controllers
         {
             Publicity.Con = SerializeHelper.ConvertBtoStr(Publicity.Con);
             //获取执行操作结果
-            ExePubOperate(Publicity);
+            lock (IdLock) ExePubOperate(Publicity);
             return Json(MsgModel);
         }
 
@@ -213,7 +217,7 @@ namespace WelvaNo.Web.Controllers
         {
             Email.Con = SerializeHelper.ConvertBtoStr(Email.Con);
             //获取执行操作结果
-            ExeEmailOperate(Email);
+            lock (IdLock) ExeEmailOperate(Email);
             return Json(MsgModel);
         }
 
@@ -245,7 +249,7 @@ namespace WelvaNo.Web.Controllers
                             MsgModel.Msg = "发送邮件成功";
                             break;
                         case "modify":
-                            EMail e = new ZalratroWageEntities().EMails.AsNoTracking().Where(p => p.id == Email.id).FirstOrDefault();
+                            EMail e = new ZalratroWageEntities().EMails.AsNoTracking().Where(p => p.id == Email.id && p.SendID == LoginUser.id).FirstOrDefault();
                             if (e != null)
                             {
                                 Email.SendID = e.SendID;
@@ -286,7 +290,7 @@ namespace WelvaNo.Web.Controllers
         /// <returns>指定Json格式，以便于前端进行ajax判断与提示</returns>
         public ActionResult DeleteEmail(int id)
         {
-            EMail Email = EMailService.LoadEntities(p => p.id == id).FirstOrDefault();
+            EMail Email = EMailService.LoadEntities(p => p.id == id && (p.SendID == LoginUser.id || p.RecipientID == LoginUser.id)).FirstOrDefault();
             if (Email != null)
             {
                 if (EMailService.DeleteEntity(Email))

@@ -39,7 +39,7 @@ namespace WelvaNo.Web.Controllers
             if (bid != 0)
             {
                 Wage d = WageService.LoadEntities(w => w.id == bid).FirstOrDefault();
-                if (WageService.DeleteEntity(d))
+                if (d != null && WageService.DeleteEntity(d))
                 {
                     MsgModel.Statu = "ok";
                     MsgModel.Msg = "删除成功";
@@ -144,12 +144,17 @@ namespace WelvaNo.Web.Controllers
             //根据类型信息判断准许上传的类型，这个可以根据需求灵活配置，也可以配置到web.config中
             if (fileType == "application/vnd.ms-excel" || fileType == "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
             {
-                string fileName = DateTime.Now.ToString("yyyyMMddhhmmssffff");
+                string fileName = DateTime.Now.ToString("yyyyMMddHHmmssffff");
                 fileName += fileType == "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" ? ".xlsx" : ".xls";
                 string filePath = Server.MapPath("~/UploadFiles/") + fileName;
                 Request.Files[0].SaveAs(filePath);
                 MsgModel.Statu = "ok";
                 MsgModel.Url = "~/UploadFiles/" + fileName;
+            }
+            else
+            {
+                MsgModel.Statu = "error";
+                MsgModel.Msg = "上传失败：只接受.xls或.xlsx文件";
             }
             return Json(MsgModel);
         }
@@ -266,7 +271,7 @@ namespace WelvaNo.Web.Controllers
                         wage = new Wage();  //wage实体
                         for (int i = 0; i < row.LastCellNum; i++)
                         {
-                            ICell cell = row.GetCell(i);   //读取该行的每一个单元格数据
+                            ICell cell = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);   //读取该行的每一个单元格数据，空单元格按空白读取
                             if (i == 0)  //编码
                             {
                                 if (cell.ToString() != "")
@@ -380,7 +385,7 @@ namespace WelvaNo.Web.Controllers
                         wage = new Wage();  //wage实体
                         for (int i = 0; i < row.LastCellNum; i++)
                         {
-                            ICell cell = row.GetCell(i);   //读取该行的每一个单元格数据
+                            ICell cell = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);   //读取该行的每一个单元格数据，空单元格按空白读取
                             if (i == 0)  //编码
                             {
                                 if (cell.ToString() != "")

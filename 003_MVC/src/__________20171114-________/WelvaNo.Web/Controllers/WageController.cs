@@ -30,11 +30,11 @@ namespace WelvaNo.Web.Controllers
                 if (SDateSS != 0 && SDateSF != 0)
                 {
                     decimal total = 0;
-                    if (EDateSF >= SDateSF && EDateSS != 0)
+                    if (EDateSF * 100 + EDateSS >= SDateSF * 100 + SDateSS && EDateSS != 0)
                     {
                         if (Request["select_de"] == null && Request["select_uname"] == null)
                         {
-                            IOrderedQueryable<R_User_Wage> rangeWages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear >= SDateSF && uw.WageYear <= EDateSF && uw.WageMonth >= SDateSS && uw.WageMonth <= EDateSS).OrderBy(uw => uw.WageMonth);
+                            IOrderedQueryable<R_User_Wage> rangeWages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear * 100 + uw.WageMonth >= SDateSF * 100 + SDateSS && uw.WageYear * 100 + uw.WageMonth <= EDateSF * 100 + EDateSS).OrderBy(uw => uw.WageMonth);
                             foreach (R_User_Wage userWage in rangeWages)
                             {
                                 object value = userWage.GetType().GetProperty(projectType).GetValue(userWage);
@@ -51,9 +51,9 @@ namespace WelvaNo.Web.Controllers
                         }
 
                         int select_de = SerializeHelper.ConvertToInt(Request["select_de"]);
-                        string select_uname = Request["select_uname"].Trim();
+                        string select_uname = (Request["select_uname"] ?? "").Trim();
                         IQueryable<R_User_Depart> departs = null;
-                        IOrderedQueryable<R_User_Wage> wages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear >= SDateSF && uw.WageYear <= EDateSF && uw.WageMonth >= SDateSS && uw.WageMonth <= EDateSS).OrderBy(uw => uw.WageMonth);
+                        IOrderedQueryable<R_User_Wage> wages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear * 100 + uw.WageMonth >= SDateSF * 100 + SDateSS && uw.WageYear * 100 + uw.WageMonth <= EDateSF * 100 + EDateSS).OrderBy(uw => uw.WageMonth);
                         if (select_de == 0)
                         {
                             if (select_uname != "")
@@ -133,7 +133,7 @@ namespace WelvaNo.Web.Controllers
                         }
 
                         int select_de = SerializeHelper.ConvertToInt(Request["select_de"]);
-                        string select_uname = Request["select_uname"].Trim();
+                        string select_uname = (Request["select_uname"] ?? "").Trim();
                         IQueryable<R_User_Depart> departs = null;
                         IOrderedQueryable<R_User_Wage> wages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear == SDateSF && uw.WageMonth == SDateSS).OrderBy(uw => uw.WageMonth);
                         if (select_de == 0)
