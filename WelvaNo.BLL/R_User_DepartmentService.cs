@@ -27,9 +27,9 @@ namespace WelvaNo.BLL
             }
             return CurrentDBSession.SaveChanges();
         }
-        public bool DeleteEntities(int roleID)
+        public bool DeleteEntities(int departID)
         {
-            List<R_User_Department> list = CurrentDBSession.R_User_DepartmentDAL.LoadEntities(ra => ra.DepartID == roleID).ToList();
+            List<R_User_Department> list = CurrentDBSession.R_User_DepartmentDAL.LoadEntities(ra => ra.DepartID == departID).ToList();
             if (list.Count() == 0)
             {
                 return true;

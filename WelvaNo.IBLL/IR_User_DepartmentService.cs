@@ -6,6 +6,6 @@ namespace WelvaNo.IBLL
     public interface IR_User_DepartmentService : IBaseService<R_User_Department>
     {
         bool AddEntities(List<R_User_Department> User_DepartmentList);
-        bool DeleteEntities(int roleID);
+        bool DeleteEntities(int departID);
     }
 }

@@ -411,7 +411,7 @@ namespace WelvaNo.Web.Controllers
                     int user_id = existList.Select(u => u.id).Max();
 
                 List<UserInfo> inserts = new List<UserInfo>();
-                List<R_User_Department> inserts1 = new List<R_User_Department>();
+                List<R_User_Department> departInserts = new List<R_User_Department>();
                 int row_num = 0;//遍历的行号
                 int effect_num = 0;//成功导入的行数
                 string fail_rows = "";
@@ -508,7 +508,7 @@ namespace WelvaNo.Web.Controllers
                         User.UserPwd = SerializeHelper.Md5Hash("111111").ToUpper();
                         User.UState = 1;
                         inserts.Add(User);
-                        inserts1.Add(UD);
+                        departInserts.Add(UD);
                     }
                     else
                     {
@@ -516,7 +516,7 @@ namespace WelvaNo.Web.Controllers
                     }
                 }
                 UserInfoService.AddEntities(inserts);
-                User_DepartmentService.AddEntities(inserts1);
+                User_DepartmentService.AddEntities(departInserts);
                 MsgModel.Statu = "ok";
                 MsgModel.Msg = "导入成功";
                 MsgModel.Data = new { EffectRows = row_num - 1, SuccessRows = effect_num, FialRows = fail_rows };
@@ -551,7 +551,7 @@ namespace WelvaNo.Web.Controllers
                     int user_id = existList.Select(u => u.id).Max();
 
                 List<UserInfo> inserts = new List<UserInfo>();
-                List<R_User_Department> inserts1 = new List<R_User_Department>();
+                List<R_User_Department> departInserts = new List<R_User_Department>();
                 int row_num = 0;//遍历的行号
                 int effect_num = 0;//成功导入的行数
                 string fail_rows = "";
@@ -649,7 +649,7 @@ namespace WelvaNo.Web.Controllers
                         User.UserPwd = SerializeHelper.Md5Hash("111111").ToUpper();
                         User.UState = 1;
                         inserts.Add(User);
-                        inserts1.Add(UD);
+                        departInserts.Add(UD);
                     }
                     else
                     {
@@ -657,7 +657,7 @@ namespace WelvaNo.Web.Controllers
                     }
                 }
                 UserInfoService.AddEntities(inserts);
-                User_DepartmentService.AddEntities(inserts1);
+                User_DepartmentService.AddEntities(departInserts);
                 MsgModel.Statu = "ok";
                 MsgModel.Msg = "导入成功";
                 MsgModel.Data = new { EffectRows = row_num - 1, SuccessRows = effect_num, FialRows = fail_rows };

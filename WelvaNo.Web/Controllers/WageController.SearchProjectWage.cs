@@ -18,23 +18,23 @@ namespace WelvaNo.Web.Controllers
             string projectType = Request["Project_type"];
             if (startParts.Length == 2)
             {
-                int SDateSF = SerializeHelper.ConvertToInt(startParts[0]);
-                int SDateSS = SerializeHelper.ConvertToInt(startParts[1]);
-                int EDateSF = 0;
-                int EDateSS = 0;
+                int startYear = SerializeHelper.ConvertToInt(startParts[0]);
+                int startMonth = SerializeHelper.ConvertToInt(startParts[1]);
+                int endYear = 0;
+                int endMonth = 0;
                 if (endParts.Length == 2)
                 {
-                    EDateSF = SerializeHelper.ConvertToInt(endParts[0]);
-                    EDateSS = SerializeHelper.ConvertToInt(endParts[1]);
+                    endYear = SerializeHelper.ConvertToInt(endParts[0]);
+                    endMonth = SerializeHelper.ConvertToInt(endParts[1]);
                 }
-                if (SDateSS != 0 && SDateSF != 0)
+                if (startMonth != 0 && startYear != 0)
                 {
                     decimal total = 0;
-                    if (EDateSF * 100 + EDateSS >= SDateSF * 100 + SDateSS && EDateSS != 0)
+                    if (endYear * 100 + endMonth >= startYear * 100 + startMonth && endMonth != 0)
                     {
                         if (Request["select_de"] == null && Request["select_uname"] == null)
                         {
-                            IOrderedQueryable<R_User_Wage> rangeWages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear * 100 + uw.WageMonth >= SDateSF * 100 + SDateSS && uw.WageYear * 100 + uw.WageMonth <= EDateSF * 100 + EDateSS).OrderBy(uw => uw.WageMonth);
+                            IOrderedQueryable<R_User_Wage> rangeWages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear * 100 + uw.WageMonth >= startYear * 100 + startMonth && uw.WageYear * 100 + uw.WageMonth <= endYear * 100 + endMonth).OrderBy(uw => uw.WageMonth);
                             foreach (R_User_Wage userWage in rangeWages)
                             {
                                 object value = userWage.GetType().GetProperty(projectType).GetValue(userWage);
@@ -53,7 +53,7 @@ namespace WelvaNo.Web.Controllers
                         int select_de = SerializeHelper.ConvertToInt(Request["select_de"]);
                         string select_uname = (Request["select_uname"] ?? "").Trim();
                         IQueryable<R_User_Depart> departs = null;
-                        IOrderedQueryable<R_User_Wage> wages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear * 100 + uw.WageMonth >= SDateSF * 100 + SDateSS && uw.WageYear * 100 + uw.WageMonth <= EDateSF * 100 + EDateSS).OrderBy(uw => uw.WageMonth);
+                        IOrderedQueryable<R_User_Wage> wages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear * 100 + uw.WageMonth >= startYear * 100 + startMonth && uw.WageYear * 100 + uw.WageMonth <= endYear * 100 + endMonth).OrderBy(uw => uw.WageMonth);
                         if (select_de == 0)
                         {
                             if (select_uname != "")
@@ -112,11 +112,11 @@ namespace WelvaNo.Web.Controllers
                         MsgModel.Msg = total.ToString();
                         return Json(MsgModel);
                     }
-                    if (EDateSF == 0)
+                    if (endYear == 0)
                     {
                         if (Request["select_de"] == null && Request["select_uname"] == null)
                         {
-                            IOrderedQueryable<R_User_Wage> ownWages = User_WageService.LoadEntities(uw => uw.UserID == LoginUser.id && uw.WageType == type && uw.WageYear == SDateSF && uw.WageMonth == SDateSS).OrderByDescending(uw => uw.WageMonth);
+                            IOrderedQueryable<R_User_Wage> ownWages = User_WageService.LoadEntities(uw => uw.UserID == LoginUser.id && uw.WageType == type && uw.WageYear == startYear && uw.WageMonth == startMonth).OrderByDescending(uw => uw.WageMonth);
                             foreach (R_User_Wage userWage in ownWages)
                             {
                                 object value = userWage.GetType().GetProperty(projectType).GetValue(userWage);
@@ -135,7 +135,7 @@ namespace WelvaNo.Web.Controllers
                         int select_de = SerializeHelper.ConvertToInt(Request["select_de"]);
                         string select_uname = (Request["select_uname"] ?? "").Trim();
                         IQueryable<R_User_Depart> departs = null;
-                        IOrderedQueryable<R_User_Wage> wages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear == SDateSF && uw.WageMonth == SDateSS).OrderBy(uw => uw.WageMonth);
+                        IOrderedQueryable<R_User_Wage> wages = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear == startYear && uw.WageMonth == startMonth).OrderBy(uw => uw.WageMonth);
                         if (select_de == 0)
                         {
                             if (select_uname != "")

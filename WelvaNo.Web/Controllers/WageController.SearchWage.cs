@@ -47,36 +47,36 @@ namespace WelvaNo.Web.Controllers
 
             string startDate = Request["startDate"];
             string endDate = Request["endDate"];
-            string[] ArrayS = startDate.Split('-');
-            string[] ArrayE = endDate.Split('-');
-            if (ArrayS.Length!= 2)
+            string[] startParts = startDate.Split('-');
+            string[] endParts = endDate.Split('-');
+            if (startParts.Length!= 2)
             {
                 MsgModel.Statu = "error";
                 MsgModel.Msg = "日期格式错误：年-月";
                 return Json(MsgModel);
             }
            
-            int SDF = ArrayS[0].ConvertToInt();
-            int SDS = ArrayS[1].ConvertToInt();
-            int EDF = 0;
-            int EDS = 0;
+            int startYear = startParts[0].ConvertToInt();
+            int startMonth = startParts[1].ConvertToInt();
+            int endYear = 0;
+            int endMonth = 0;
           
-            if (ArrayE.Length == 2)
+            if (endParts.Length == 2)
             {
-                EDF = ArrayE[0].ConvertToInt();
-                EDS = ArrayE[1].ConvertToInt();
+                endYear = endParts[0].ConvertToInt();
+                endMonth = endParts[1].ConvertToInt();
             }
            
-            if (SDS == 0 || SDF == 0)
+            if (startMonth == 0 || startYear == 0)
             {
                 MsgModel.Statu = "error";
                 MsgModel.Msg = "日期年月不是正确的数字";
                 return Json(MsgModel);
             }
-            if (EDF * 100 + EDS >= SDF * 100 + SDS && EDS != 0)
+            if (endYear * 100 + endMonth >= startYear * 100 + startMonth && endMonth != 0)
             {
-                int startKey = SDF * 100 + SDS;
-                int endKey = EDF * 100 + EDS;
+                int startKey = startYear * 100 + startMonth;
+                int endKey = endYear * 100 + endMonth;
                 //前台没有选择单位信息
                 if (Request["select_de"] == null && Request["select_uname"] == null)
                 {
@@ -159,18 +159,18 @@ namespace WelvaNo.Web.Controllers
                 return Json(result);
             }
             //只查询开始日期所在月份
-            if (EDF == 0)
+            if (endYear == 0)
             {
                 //前台没有选择单位信息
                 if (Request["select_de"] == null && Request["select_uname"] == null)
                 {
-                    var lists = User_WageService.LoadEntities(u => u.UserID == LoginUser.id && u.WageType == type && u.WageYear == SDF && u.WageMonth == SDS).OrderByDescending(u => u.WageMonth);
+                    var lists = User_WageService.LoadEntities(u => u.UserID == LoginUser.id && u.WageType == type && u.WageYear == startYear && u.WageMonth == startMonth).OrderByDescending(u => u.WageMonth);
                     return Json(lists);
                 }
                 var select_de = Request["select_de"].ConvertToInt();
                 string select_uname = (Request["select_uname"] ?? "").Trim();
                 IQueryable<R_User_Depart> user_s = null;
-                var user_w = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear == SDF && uw.WageMonth == SDS).OrderBy(uw => uw.WageMonth);
+                var user_w = User_WageService.LoadEntities(uw => uw.WageType == type && uw.WageYear == startYear && uw.WageMonth == startMonth).OrderBy(uw => uw.WageMonth);
                 //未选择单位
                 if (select_de == 0)
                 {
