@@ -27,8 +27,7 @@ namespace WelvaNo.Web.Controllers
                 object serStr = MemcacheHelper.Get(sessionId);
                 if (serStr != null)
                 {
-                    UserInfo loginUser = SerializeHelper.DeserializeToObject<UserInfo>(serStr.ToString());
-                    LoginUser = loginUser;
+                    LoginUser = SerializeHelper.DeserializeToObject<UserInfo>(serStr.ToString());
                     isOk = true;
                     MemcacheHelper.Set(sessionId, serStr, DateTime.Now.AddMinutes(20));//# 每次访问更新会话有效期20分钟
                     string path = Request.Url.AbsolutePath.ToLower();

@@ -80,8 +80,7 @@ namespace WelvaNo.Web.Controllers
                     var modelUserInfo = UserInfoService.LoadEntities(u => u.UserIdCard == userName || u.UserPhone == userName).FirstOrDefault();
                     if (modelUserInfo != null)
                     {
-                        if (modelUserInfo
-                            .UserPwd == SerializeHelper.Md5Hash(userInfo[1]).ToUpper())
+                        if (modelUserInfo.UserPwd == SerializeHelper.Md5Hash(userInfo[1]).ToUpper())
                         {
 
                             return Content("ok-" + modelUserInfo.id);

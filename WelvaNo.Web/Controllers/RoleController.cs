@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using WelvaNo.IBLL;
 using WelvaNo.Model;
 using WelvaNo.Common;
-using WelvaNo.Web.Controllers;
 namespace WelvaNo.Web.Controllers
 {
     public class RoleController : BaseController
@@ -95,14 +94,14 @@ namespace WelvaNo.Web.Controllers
                     switch (type)
                     {
                         case "add":
-                            RoleInfo.SubTime = System.DateTime.Now;
+                            RoleInfo.SubTime = DateTime.Now;
                             RoleInfo.DelFlag = 0;
                             RoleService.AddEntity(RoleInfo);
                             MsgModel.Statu = "ok";
                             MsgModel.Msg = "添加角色成功";
                             break;
                         case "modify":
-                            RoleInfo.ModifiedOn = System.DateTime.Now;
+                            RoleInfo.ModifiedOn = DateTime.Now;
                             RoleService.EditEntity(RoleInfo);
                             MsgModel.Statu = "ok";
                             MsgModel.Msg = "更改角色成功";
@@ -252,7 +251,7 @@ namespace WelvaNo.Web.Controllers
             return Json(MsgModel);
         }
 
-        Model.MessageModel MsgModel { get; set; }
+        MessageModel MsgModel { get; set; }
 
         IRoleService RoleService { get; set; }
         IR_User_RoleService User_RoleService {get;set;}

@@ -319,11 +319,11 @@ namespace WelvaNo.Web.Controllers
         public ActionResult UploadFiles()
         {
             //获取文件大小
-            string files_size = Request.Files[0].ContentLength.ToString();
+            int files_size = Request.Files[0].ContentLength;
             //获取文件类型
             string files_type = Request.Files[0].ContentType;
             //限制文件格式最大20m
-            if (Convert.ToInt32(files_size) > 1024 * 1024 * 20)
+            if (files_size > 1024 * 1024 * 20)
             {
                 MsgModel.Statu = "error";
                 MsgModel.Msg = "上传失败文件大于20m";
@@ -417,14 +417,14 @@ namespace WelvaNo.Web.Controllers
                 string fail_rows = "";
                 bool flag = true;
                 ISheet sheet = hssfworkbook.GetSheetAt(0);
-                System.Collections.IEnumerator rows = sheet.GetRowEnumerator();
+                IEnumerator rows = sheet.GetRowEnumerator();
                 while (rows.MoveNext())
                 {
                     row_num++;
                     user_id++;
                     HSSFRow row = (HSSFRow)rows.Current;
 
-                    UserInfo User = new WelvaNo.Model.UserInfo();
+                    UserInfo User = new UserInfo();
                     R_User_Department UD = new R_User_Department();
                     for (int i = 0; i < row.LastCellNum; i++)
                     {
@@ -557,13 +557,13 @@ namespace WelvaNo.Web.Controllers
                 string fail_rows = "";
                 bool flag = true;
                 ISheet sheet = xssfworkbook.GetSheetAt(0);
-                System.Collections.IEnumerator rows = sheet.GetRowEnumerator();
+                IEnumerator rows = sheet.GetRowEnumerator();
                 while (rows.MoveNext())
                 {
                     row_num++;
                     user_id++;
                     XSSFRow row = (XSSFRow)rows.Current;
-                    UserInfo User = new WelvaNo.Model.UserInfo();
+                    UserInfo User = new UserInfo();
                     R_User_Department UD = new R_User_Department();
                     for (int i = 0; i < row.LastCellNum; i++)
                     {

@@ -69,7 +69,6 @@ namespace WelvaNo.Web.Controllers
         }
         public ActionResult MarkOperate(Wage Wage)
         {
-            Wage.id = Wage.id.ToString() == "" ? 0 : Wage.id;
             Wage d = new ZalratroWageEntities().Wages.AsNoTracking().Where(w => w.id == Wage.id).FirstOrDefault();
             if (d != null)
             {
@@ -133,9 +132,9 @@ namespace WelvaNo.Web.Controllers
         /// <returns></returns>
         public ActionResult UploadFiles()
         {
-            string fileLen = Request.Files[0].ContentLength.ToString(); //获取文件大小
+            int fileLen = Request.Files[0].ContentLength; //获取文件大小
             string fileType = Request.Files[0].ContentType;  //获取文件类型
-            if (Convert.ToInt32(fileLen) > 20971520)  //如果文件大小大于20M,则返回文件过大
+            if (fileLen > 20971520)  //如果文件大小大于20M,则返回文件过大
             {
                 MsgModel.Statu = "error";
                 MsgModel.Msg = "上传失败文件大于20m";
@@ -308,8 +307,7 @@ namespace WelvaNo.Web.Controllers
                             {
                                 if (i == 3)
                                 {
-                                    decimal bonus = SerializeHelper.ConvertToDecimal(cell.ToString());
-                                    wage.Wage1 = bonus;
+                                    wage.Wage1 = SerializeHelper.ConvertToDecimal(cell.ToString());
                                 }
                                 else if (i == 4)
                                 {
@@ -422,8 +420,7 @@ namespace WelvaNo.Web.Controllers
                             {
                                 if (i == 3)
                                 {
-                                    decimal bonus = SerializeHelper.ConvertToDecimal(cell.ToString());
-                                    wage.Wage1 = bonus;
+                                    wage.Wage1 = SerializeHelper.ConvertToDecimal(cell.ToString());
                                 }
                                 else if (i == 4)
                                 {
